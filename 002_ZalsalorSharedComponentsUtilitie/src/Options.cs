@@ -43,12 +43,12 @@ namespace Zalsalor.SharedComponents.Utilities.Logging
                             SilentMode = true;
                         }
 
-                        // "-keep=" alone has length 6 and is skipped. "-keep=A.LOG" stores
-                        // "A.LOG", upper-cased to match later comparisons.
+                        // "-keep=" alone has length 6 and is skipped. "-keep=a.log" stores
+                        // "a.log" as typed, so it finds the file on a case-sensitive file system.
                         if (option.StartsWith("-keep=", StringComparison.OrdinalIgnoreCase) && 
                             option.Length > 6)
                         {
-                            Exclusions.Add(option.Substring(6).ToUpperInvariant());
+                            Exclusions.Add(option.Substring(6));
                         }
 
                         if (string.Equals(option, "-ignoreAttribute", StringComparison.OrdinalIgnoreCase))

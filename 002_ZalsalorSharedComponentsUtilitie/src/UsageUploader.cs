@@ -127,9 +127,9 @@ namespace Zalsalor.SharedComponents.Utilities.Logging
                     // Only interested in new log files.
                     if ((isArchived || includeNonArchived) && !ignoreFiles.Contains(file.FullName.ToUpperInvariant()))
                     {
-                        // Keys are upper-cased full paths. A file matched by both filters is added
-                        // once.
-                        includeFiles[file.FullName.ToUpperInvariant()] = null;
+                        // Keys are full paths as on disk, so the zip can open them again; the
+                        // dictionary ignores case, so a file matched by both filters is added once.
+                        includeFiles[file.FullName] = null;
                     }
                 }
             }
