@@ -32,4 +32,45 @@ internal class Module1
 	{
 		return 0;
 	}
+
+	/// <summary>
+	/// Strict ordering of the names that key the maps: ordinal, so it never depends on culture.
+	/// </summary>
+	internal static bool IsStringLess(string _Left, string _Right)
+	{
+		return string.CompareOrdinal(_Left, _Right) < 0;
+	}
+
+	internal static void InitSqlConnectionWrapper(ref ado.SqlConnectionWrapper s, string name, System.Data.SqlClient.SqlConnection connection)
+	{
+		s = new ado.SqlConnectionWrapper(name, connection);
+	}
+
+	internal static void InitSqlReaderWrapper(ref cliext.SqlReaderWrapper s, string statement, System.Data.SqlClient.SqlDataReader reader)
+	{
+		s = new cliext.SqlReaderWrapper(statement, reader);
+	}
+
+	internal static void InitOleDbConnectionWrapper(ref cliext.ConnectionInfo s, string name, System.Data.OleDb.OleDbConnection connection)
+	{
+		s = new cliext.ConnectionInfo(name, connection);
+	}
+
+	/// <summary>
+	/// Frees a native block; a null pointer is ignored.
+	/// </summary>
+	internal static unsafe void Deallocate(sbyte* p)
+	{
+		System.Runtime.InteropServices.NativeMemory.Free(p);
+	}
+
+	internal static unsafe void __ExceptionPtrCopy(void* target, void* source)
+	{
+		*(std.exception_ptr*)target = *(std.exception_ptr*)source;
+	}
+
+	internal static unsafe void __ExceptionPtrDestroy(void* target)
+	{
+		*(std.exception_ptr*)target = default(std.exception_ptr);
+	}
 }
