@@ -26,11 +26,6 @@ namespace cliext.Tests
             return SqlManager.addConnectionForCreation(name, "Data Source=" + _server, ref serverName, database, ref message);
         }
 
-        private int AddConnection(string name, string conStr, ref string serverName, ref string message)
-        {
-            return SqlManager.addConnection(name, conStr, ref serverName, ref message);
-        }
-
         private int NonQuery(string statement)
         {
             string message = null;
@@ -55,7 +50,7 @@ namespace cliext.Tests
             Assert.Equal(_server, serverName);
             Assert.Equal(ConnectionState.Open, SqlManager.getConnection(_name).State);
             string other = Guid.NewGuid().ToString();
-            Assert.Equal(0, AddConnection(other, $"Data Source={_server};Database=shop", ref serverName, ref message));
+            Assert.Equal(0, SqlManager.addConnection(other, $"Data Source={_server};Database=shop", ref serverName, ref message));
             SqlManager.removeConnection(other);
         }
 
@@ -80,7 +75,7 @@ namespace cliext.Tests
             string serverName = null, message = null;
             CreateDatabase(Guid.NewGuid().ToString(), "shop", ref message);
 
-            Assert.Equal(0, AddConnection(_name, $"Server={_server};Initial Catalog=shop", ref serverName, ref message));
+            Assert.Equal(0, SqlManager.addConnection(_name, $"Server={_server};Initial Catalog=shop", ref serverName, ref message));
 
             Assert.Equal(_server, serverName);
             Assert.Equal(ConnectionState.Open, SqlManager.getConnection(_name).State);
@@ -91,12 +86,12 @@ namespace cliext.Tests
         {
             string serverName = null, message = null;
 
-            Assert.Equal(-1, AddConnection(_name, $"Data Source={_server};Database=missing", ref serverName, ref message));
+            Assert.Equal(-1, SqlManager.addConnection(_name, $"Data Source={_server};Database=missing", ref serverName, ref message));
             Assert.Contains("missing", message);
             Assert.Null(serverName);
             Assert.Null(SqlManager.getConnection(_name));
 
-            Assert.Equal(-1, AddConnection(_name, "Data Source=" + Path.Combine(_server, "none"), ref serverName, ref message));
+            Assert.Equal(-1, SqlManager.addConnection(_name, "Data Source=" + Path.Combine(_server, "none"), ref serverName, ref message));
             Assert.Null(SqlManager.getConnection(_name));
         }
 
@@ -104,9 +99,9 @@ namespace cliext.Tests
         public void ANameAlreadyKeptIsNotReplaced()
         {
             string serverName = null, message = null, otherServer = Directory.CreateTempSubdirectory().FullName;
-            AddConnection(_name, "Data Source=" + _server, ref serverName, ref message);
+            SqlManager.addConnection(_name, "Data Source=" + _server, ref serverName, ref message);
 
-            Assert.Equal(0, AddConnection(_name, "Data Source=" + otherServer, ref serverName, ref message));
+            Assert.Equal(0, SqlManager.addConnection(_name, "Data Source=" + otherServer, ref serverName, ref message));
 
             Assert.Equal(_server, SqlManager.getConnection(_name).DataSource);
             Directory.Delete(otherServer, true);
@@ -116,7 +111,7 @@ namespace cliext.Tests
         public void RemoveConnectionClosesAndForgetsIt()
         {
             string serverName = null, message = null;
-            AddConnection(_name, "Data Source=" + _server, ref serverName, ref message);
+            SqlManager.addConnection(_name, "Data Source=" + _server, ref serverName, ref message);
             SqlConnection connection = SqlManager.getConnection(_name);
 
             Assert.Equal(0, SqlManager.removeConnection(_name));
