@@ -58,6 +58,19 @@ namespace cliext.Tests
         }
 
         [Fact]
+        public void ANameAlreadyKeptIsNotReplacedAndTheAddFails()
+        {
+            string dataSource = null, message = null, other = Path.Combine(_folder, "other.accdb");
+            File.Copy(_file, other);
+            AddConnection(_file, ref dataSource, ref message);
+
+            Assert.Equal(-1, AddConnection(other, ref dataSource, ref message));
+
+            Assert.Contains(_name, message);
+            Assert.Equal(_file, adoAccessManager.getConnection(_name).DataSource);
+        }
+
+        [Fact]
         public void AMissingFileGivesTheMessageAndKeepsNothing()
         {
             string dataSource = null, message = null;

@@ -101,7 +101,7 @@ namespace cliext.Tests
             string serverName = null, message = null, otherServer = Directory.CreateTempSubdirectory().FullName;
             SqlManager.addConnection(_name, "Data Source=" + _server, ref serverName, ref message);
 
-            Assert.Equal(0, SqlManager.addConnection(_name, "Data Source=" + otherServer, ref serverName, ref message));
+            Assert.Equal(-1, SqlManager.addConnection(_name, "Data Source=" + otherServer, ref serverName, ref message));
 
             Assert.Equal(_server, SqlManager.getConnection(_name).DataSource);
             Directory.Delete(otherServer, true);

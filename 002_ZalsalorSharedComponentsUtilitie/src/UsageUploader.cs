@@ -118,9 +118,7 @@ namespace Zalsalor.SharedComponents.Utilities.Logging
                 {
                     FileAttributes fA = file.Attributes;
                     bool isArchived = (fA & FileAttributes.Archive) == FileAttributes.Archive;
-                    // FileAttributes.Normal is only reported when no other attribute is set, so a
-                    // read-only or hidden file without Archive is never picked up here.
-                    bool isNonArchived = (fA & FileAttributes.Normal) == FileAttributes.Normal;
+                    bool isNonArchived = !isArchived;
                     bool includeNonArchived = _options.IncludeNonArchived && isNonArchived;
 
                     // Archive attribute will be set to off when logs are copied.
@@ -262,8 +260,8 @@ namespace Zalsalor.SharedComponents.Utilities.Logging
                     // Write the email address.
                     var emailString = new StringBuilder();
                     emailString.AppendFormat("mailto:{0}", UploadEmail);
-                    emailString.Append("&subject=Usage logs");
-                    emailString.AppendFormat("&body=Please attach all zip files in the directory {0} to this email and press send.", _options.SourceDirectory);
+                    emailString.Append("?subject=Usage%20logs");
+                    emailString.AppendFormat("&body={0}", Uri.EscapeDataString("Please attach all zip files in the directory " + _options.SourceDirectory + " to this email and press send."));
                 
                     // Launch the editor.
                     using(Process process = new Process())

@@ -50,6 +50,12 @@ namespace ado{
 
 				/*Push into the map*/
 				con_map.insert(ref insertResult, con);
+				// A name already kept keeps its connection; this one is closed and the add fails.
+				if(!insertResult.second){
+					myConnection.Close();
+					exMessage = "A connection named " + dbname + " already exists.";
+					return -1;
+				}
 
 			}catch(Exception exception){
 				exMessage = exception.Message;
@@ -118,6 +124,12 @@ namespace ado{
 
 				/*Push into the map*/
 				con_map.insert(ref insertResult, con);
+				// A name already kept keeps its connection; this one is closed and the add fails.
+				if(!insertResult.second){
+					my_con.Close();
+					exMessage = "A connection named " + dbname + " already exists.";
+					return -1;
+				}
 
 			}catch(Exception exceptionVar){
 				exception = exceptionVar;

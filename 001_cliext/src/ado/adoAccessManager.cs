@@ -37,9 +37,15 @@ namespace ado
                 cliext.ConnectionInfo _Val = default(cliext.ConnectionInfo);
                 Module1.InitOleDbConnectionWrapper(ref _Val, dbname, sqlCon);
                 // Insert goes through the map's unique-insert path; if the name is already
-                // present, this connection is not the one stored under it.
+                // present, the connection kept under it stays, and this one is closed.
                 Microsoft.VisualC.StlClr.GenericPair<cliext.ConnectionIterator, bool> _Pair = default(Microsoft.VisualC.StlClr.GenericPair<cliext.ConnectionIterator, bool>);
                 ((cliext.impl.IConnectionMapInserter)con_map).insert(ref _Pair, _Val);
+                if (!_Pair.second)
+                {
+                    sqlCon.Close();
+                    exMessage = "A connection named " + dbname + " already exists.";
+                    return -1;
+                }
 
                 return 0;
             }

@@ -74,10 +74,11 @@ namespace msclr.interop
 		}
 
 		private void _delete() {
-			// The handle is never reset to zero after being freed, so a second call to Dispose
-			// frees the same block again.
-			if(_ip != IntPtr.Zero)
+			// The handle is reset once freed, so a second call to Dispose frees nothing.
+			if(_ip != IntPtr.Zero) {
 				Marshal.FreeHGlobal(_ip);
+				_ip = IntPtr.Zero;
+			}
 		}
 	}
 
