@@ -29,7 +29,7 @@ namespace ado{
 		public static ConnectionMap con_map;
 
 		/*Function that adds a connection to a database*/
-		public static int addConnection(string dbname, string conStr, ref string severName, ref string exMessage){
+		public static int addConnection(string dbname, string conStr, ref string serverName, ref string exMessage){
 
 			// Returns 0 on success or -1 with the exception message; the server name is set only
 			// after the connection opens.
@@ -45,7 +45,7 @@ namespace ado{
 				// the map unchanged.
 				SqlConnection myConnection = new SqlConnection(conStr);
 				myConnection.Open();
-				severName = myConnection.DataSource;
+				serverName = myConnection.DataSource;
 				Module1.InitSqlConnectionWrapper(ref con, dbname, myConnection);
 
 				/*Push into the map*/
@@ -68,17 +68,13 @@ namespace ado{
 		/// Creates newDb through the connection string as given, then adds a connection to the new
 		/// database under dbname.
 		/// </summary>
-		public static int addConnectionForCreation(string dbname, string conStr, ref string severName, string newDb, ref string exMessage){
+		public static int addConnectionForCreation(string dbname, string conStr, ref string serverName, string newDb, ref string exMessage){
 
 			SqlConnection master_con;
-			SqlException sqlException;
 			SqlConnectionWrapper con = default(SqlConnectionWrapper);
 			GenericPair<ConnectionMapIterator, bool> insertResult = null;
-			Exception exception;
 			string sqlCreateDBQuery;
 			SqlCommand myCommand = null;
-			sqlException = null;
-			exception = null;
 			master_con = null;
 			try{
 				//Use master database to create the db
@@ -87,8 +83,7 @@ namespace ado{
 				master_con.Open();
 				myCommand = new SqlCommand(sqlCreateDBQuery, master_con);
 				myCommand.ExecuteNonQuery();
-			}catch(SqlException e){
-				sqlException = e;
+			}catch(SqlException sqlException){
 				//Close the connection to master db
 				if(master_con.State == ConnectionState.Open){
 					master_con.Close();
@@ -114,7 +109,7 @@ namespace ado{
 			try{
 				SqlConnection my_con = new SqlConnection(conStr);
 				my_con.Open();
-				severName = my_con.DataSource;
+				serverName = my_con.DataSource;
 
 				if(con_map == null){
 					con_map = new ConnectionMap();
@@ -131,8 +126,7 @@ namespace ado{
 					return -1;
 				}
 
-			}catch(Exception exceptionVar){
-				exception = exceptionVar;
+			}catch(Exception exception){
 				exMessage = exception.Message;
 				return -1;
 			}
@@ -145,8 +139,6 @@ namespace ado{
 		/// the caller cannot tell these cases apart.
 		/// </summary>
 		public static SqlConnection getConnection(string dbName){
-			Exception exception;
-			exception = null;
 			bool isValid = false;
 			if(con_map == null){
 				return null;
@@ -166,8 +158,7 @@ namespace ado{
 				}
 
 			}catch(Exception ex){
-				exception = ex;
-				exception.ToString();
+				ex.ToString();
 				return null;
 			}
 			ConnectionMapIterator _Last = con_map.make_iterator(con_map._Myhead);
@@ -182,8 +173,6 @@ namespace ado{
 		public static int removeConnection(string dbName){
 
 			ConnectionMapIterator _Where;
-			Exception exception;
-			exception = null;
 
 			try{
 				_Where = con_map.find(dbName);
@@ -196,8 +185,7 @@ namespace ado{
 					_Where = con_map.make_iterator(con_map.erase_node(con_map.get_node(_Where)));
 				}
 			}catch(Exception ex){
-				exception = ex;
-				exception.ToString();
+				ex.ToString();
 				return -1;
 			}
 			return 0;
@@ -216,8 +204,7 @@ namespace ado{
 						string tableName = dr["TABLE_NAME"].ToString();
 						// Each name goes at the current end, so the list keeps schema order and is
 						// never cleared first.
-						int sizeOfVector = tableList._Mysize;
-						tableList.insert_n(sizeOfVector, 1, tableName);
+						tableList.insert_n(tableList._Mysize, 1, tableName);
 					}
 					return 0;
 				}else{
@@ -258,10 +245,10 @@ namespace ado{
 				SqlConnection conn;
 				conn = getConnection(dbName);
 				if(conn != null){
-					string[] constraints1 = {null, null, tName, null};
-					DataTable schemaTable1 = conn.GetSchema("IndexColumns", constraints1);
+					string[] constraints = {null, null, tName, null};
+					DataTable schemaTable = conn.GetSchema("IndexColumns", constraints);
 
-					foreach(DataRow dr in schemaTable1.Rows){
+					foreach(DataRow dr in schemaTable.Rows){
 						indexInfo = new IndexInfo();
 						indexInfo.iName = dr["INDEX_NAME"].ToString();
 						indexInfo.cName = dr["COLUMN_NAME"].ToString();
@@ -300,8 +287,7 @@ namespace ado{
 			uniqueCommand.Parameters.AddWithValue("@tableName", (object)tableName ?? DBNull.Value);
 			// Throws when no matching index row exists, because ExecuteScalar then returns null;
 			// the caller turns this into -1.
-			bool uniqueIndexFlag = (bool)uniqueCommand.ExecuteScalar();
-			return uniqueIndexFlag;
+			return (bool)uniqueCommand.ExecuteScalar();
 		}
 	}
 
@@ -318,7 +304,6 @@ namespace ado{
 		public static int executeReader(string statement, SqlConnection cObj, ref string exMessage){
 			SqlCommand cmd = null;
 			SqlDataReader dr = null;
-			Exception ex = null;
 			SqlReaderWrapper reader = default(SqlReaderWrapper);
 			GenericPair<ReaderMapIterator, bool> insertResult = null;
 			ReaderMapIterator _Where;
@@ -341,8 +326,7 @@ namespace ado{
 			reader_map.insert(ref insertResult, reader);
 			returnValue = 0;
 			}catch(Exception exception){
-				ex = exception;
-				exMessage = ex.ToString();
+				exMessage = exception.ToString();
 			}
 			return returnValue;
 		}
@@ -373,8 +357,7 @@ namespace ado{
 				ReaderMapIterator _End = reader_map.make_iterator(reader_map._Myhead);
 				if(!_Where.equal_to(ref _End)){
 					dr = _Where._Mynode._Value.second;
-					bool val = dr.Read();
-					if( val == true){
+					if(dr.Read()){
 					for(int i = 0; i < dr.FieldCount; i++){
 						fieldsData.insert_n(fieldsData._Mysize, 1, dr[i].ToString());
 					}
@@ -390,7 +373,6 @@ namespace ado{
 		/*Function to close a reader*/
 		public static int closeReader(string statement){
 			int returnValue = -1;
-			Exception ex = null;
 			ReaderMapIterator _Where;
 			try{
 				if(reader_map == null){
@@ -408,8 +390,7 @@ namespace ado{
 				}
 				returnValue = 0;
 			}catch(Exception exception){
-				ex = exception;
-				ex.ToString();
+				exception.ToString();
 			}
 			return returnValue;
 		}

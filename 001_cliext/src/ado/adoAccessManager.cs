@@ -19,7 +19,6 @@ namespace ado
         public static int addConnection(string dbname, string conStr, ref string conDatabase, ref string exMessage)
         {
             System.Data.OleDb.OleDbConnection sqlCon = null;
-            System.Exception ex = null;
             try
             {
                 // The map is created lazily on the first add; the other lookups treat a null map
@@ -49,10 +48,9 @@ namespace ado
 
                 return 0;
             }
-            catch (System.Exception e0)
+            catch (System.Exception e)
             {
-                ex = e0;
-                exMessage = ex.Message;
+                exMessage = e.Message;
                 return -1;
             }
 
@@ -64,8 +62,6 @@ namespace ado
         /// </summary>
         public static System.Data.OleDb.OleDbConnection getConnection(string dbName)
         {
-            System.Exception ex = null;
-            cliext.impl.ConnectionTree t = null;
             bool con_exists = false;
             cliext.ConnectionIterator _Where;
             if (con_map == null)
@@ -75,8 +71,7 @@ namespace ado
             try
             {
                 _Where = con_map.find(dbName);
-                t = con_map;
-                cliext.ConnectionIterator _End = t.make_iterator(t._Myhead);
+                cliext.ConnectionIterator _End = con_map.make_iterator(con_map._Myhead);
                 // The end check must come first, because the end node has no value and reading it
                 // throws.
                 if (!_Where.equal_to(ref _End) && _Where._Mynode._Value.second.State == System.Data.ConnectionState.Open)
@@ -86,13 +81,11 @@ namespace ado
             }
             catch (System.Exception e)
             {
-                ex = e;
-                ex.ToString();
+                e.ToString();
                 return null;
             }
 
-            cliext.impl.ConnectionTree map = con_map;
-            cliext.ConnectionIterator _Last = map.make_iterator(map._Myhead);
+            cliext.ConnectionIterator _Last = con_map.make_iterator(con_map._Myhead);
             if (!_Where.equal_to(ref _Last) && con_exists)
             {
                 return _Where._Mynode._Value.second;
@@ -109,33 +102,25 @@ namespace ado
         /// </summary>
         public static int removeConnection(string dbName)
         {
-            System.Exception ex = null;
-            cliext.impl.ConnectionTree s = null;
-            cliext.impl.ConnectionTree t = null;
-            cliext.ConnectionIterator _Ans;
             cliext.ConnectionIterator _Where;
             try
             {
                 // A null map throws here and is reported as -1.
                 _Where = con_map.find(dbName);
-                t = con_map;
-                cliext.ConnectionIterator _End = t.make_iterator(t._Myhead);
+                cliext.ConnectionIterator _End = con_map.make_iterator(con_map._Myhead);
                 if (!_Where.equal_to(ref _End))
                 {
                     if (_Where._Mynode._Value.second.State == System.Data.ConnectionState.Open)
                     {
                         _Where._Mynode._Value.second.Close();
-                        _Ans = _Where;
-                        s = con_map;
                         // The erased node is gone after this, so _Where must not be read again.
-                        _Ans = s.make_iterator(s.erase_node(s.get_node(_Where)));
+                        con_map.erase_node(con_map.get_node(_Where));
                     }
                 }
             }
             catch (System.Exception e)
             {
-                ex = e;
-                ex.ToString();
+                e.ToString();
                 return -1;
             }
             return 0;
@@ -158,11 +143,8 @@ namespace ado
                         {
                             System.Data.DataRow row = (System.Data.DataRow)enumerator.Current;
                             string tName = row["TABLE_NAME"].ToString();
-                            cliext.StringList local = tableList;
-
-                            int local_n = local._Mysize;
                             // Inserting at the current size appends to the end of the list.
-                            local.insert_n(local_n, 1, tName);
+                            tableList.insert_n(tableList._Mysize, 1, tName);
                         }
                     }
                     finally
@@ -201,10 +183,10 @@ namespace ado
                     // The restriction slots are catalog, schema, table and column; only the table
                     // slot is filled, so a table name found in several schemas is counted for
                     // each.
-                    string[] args_0 = new string[4];
-                    args_0[2] = tName;
-                    System.Data.DataTable row = sqlCon.GetSchema("Columns", args_0);
-                    *colCount = row.Rows.Count;
+                    string[] restrictions = new string[4];
+                    restrictions[2] = tName;
+                    System.Data.DataTable schemaTable = sqlCon.GetSchema("Columns", restrictions);
+                    *colCount = schemaTable.Rows.Count;
                     ans = 0;
                 }
                 else {
@@ -239,17 +221,14 @@ namespace ado
                             System.Data.DataRow row = (System.Data.DataRow)enumerator.Current;
                             if (row["TABLE_NAME"].ToString() == tName)
                             {
-                                IndexInfo info_Object = new IndexInfo();
-                                info_Object.iName = row["INDEX_NAME"].ToString();
-                                info_Object.cName = row["COLUMN_NAME"].ToString();
+                                IndexInfo indexInfo = new IndexInfo();
+                                indexInfo.iName = row["INDEX_NAME"].ToString();
+                                indexInfo.cName = row["COLUMN_NAME"].ToString();
                                 // UNIQUE and COLLATION are kept as text, so a null value becomes
                                 // an empty string.
-                                info_Object.unique = row["UNIQUE"].ToString();
-                                info_Object.collation = row["COLLATION"].ToString();
-                                cliext.IndexInfoList local = info;
-
-                                int local_n = local._Mysize;
-                                local.insert_n(local_n, 1, info_Object);
+                                indexInfo.unique = row["UNIQUE"].ToString();
+                                indexInfo.collation = row["COLLATION"].ToString();
+                                info.insert_n(info._Mysize, 1, indexInfo);
 
                             }
                         }
@@ -290,34 +269,27 @@ namespace ado
         /// </summary>
         public static int readData(string mQuery, ref cliext.StringList fieldsData)
         {
-            cliext.impl.ReaderTree s = null;
-
             int ans = -1;
             try
             {
 
                 if (!string.IsNullOrEmpty(mQuery))
                 {
-                    cliext.ReaderIterator reader = reader_map.find(mQuery);
+                    cliext.ReaderIterator _Where = reader_map.find(mQuery);
                     // A missing query finds the end node, whose value read throws; that exception
                     // is caught and -1 is returned.
-                    if (reader._Mynode._Value != null)
+                    if (_Where._Mynode._Value != null)
                     {
-                        s = reader_map;
-                        cliext.ReaderIterator _End = s.make_iterator(s._Myhead);
-                        if (!reader.equal_to(ref _End))
+                        cliext.ReaderIterator _End = reader_map.make_iterator(reader_map._Myhead);
+                        if (!_Where.equal_to(ref _End))
                         {
-                            bool readStatus = reader._Mynode._Value.second.Read();
+                            bool readStatus = _Where._Mynode._Value.second.Read();
                             if (readStatus)
                             {
-                                for (int i = 0; i < reader._Mynode._Value.second.FieldCount; i++)
+                                for (int i = 0; i < _Where._Mynode._Value.second.FieldCount; i++)
                                 {
-
-                                    cliext.StringList local = fieldsData;
                                     // DBNull fields become empty strings.
-                                    string temp = reader._Mynode._Value.second[i].ToString();
-                                    int local_n = local._Mysize;
-                                    local.insert_n(local_n, 1, temp);
+                                    fieldsData.insert_n(fieldsData._Mysize, 1, _Where._Mynode._Value.second[i].ToString());
                                 }
                                 ans = 0;
                             }
@@ -339,15 +311,12 @@ namespace ado
         /// </summary>
         public static int closeReader(string mQuery)
         {
-            cliext.impl.ReaderTree s = null;
-            System.Exception ex = null;
             int ans = -1;
             try
             {
                 if (reader_map == null) { return 0; }
                 cliext.ReaderIterator _Where = reader_map.find(mQuery);
-                s = reader_map;
-                cliext.ReaderIterator _End = s.make_iterator(s._Myhead);
+                cliext.ReaderIterator _End = reader_map.make_iterator(reader_map._Myhead);
                 if (!_Where.equal_to(ref _End) && _Where._Mynode._Value.second != null && !_Where._Mynode._Value.second.IsClosed)
                 {
                     _Where._Mynode._Value.second.Close();
@@ -357,9 +326,7 @@ namespace ado
             }
             catch (System.Exception e)
             {
-                ex = e;
-                ex.ToString();
-
+                e.ToString();
             }
             return ans;
         }
