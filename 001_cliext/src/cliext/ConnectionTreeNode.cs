@@ -113,9 +113,9 @@ namespace cliext
                         }
                     else
                     {
-                        ConnectionTreeNode _Local_0 = _Pchild.min_node();
+                        ConnectionTreeNode _Pmin = _Pchild.min_node();
                         GC.KeepAlive(this);
-                        return _Local_0;
+                        return _Pmin;
                     }
                 }
                 else
@@ -152,9 +152,9 @@ namespace cliext
                     }
                 else
                 {
-                    ConnectionTreeNode _Local_0 = _Pleft.max_node();
+                    ConnectionTreeNode _Pmax = _Pleft.max_node();
                     GC.KeepAlive(this);
-                    return _Local_0;
+                    return _Pmax;
                 }
             }
 

@@ -121,9 +121,9 @@ namespace cliext
                     else
                     {
                         // With a right subtree, the successor is its leftmost node.
-                        ReaderTreeNode _Local_0 = _Pchild.min_node();
+                        ReaderTreeNode _Pmin = _Pchild.min_node();
                         GC.KeepAlive(this);
-                        return _Local_0;
+                        return _Pmin;
                     }
                 }
                 else
@@ -162,9 +162,9 @@ namespace cliext
                 else
                 {
                     // With a left subtree, the predecessor is its rightmost node.
-                    ReaderTreeNode _Local_0 = _Pleft.max_node();
+                    ReaderTreeNode _Pmax = _Pleft.max_node();
                     GC.KeepAlive(this);
-                    return _Local_0;
+                    return _Pmax;
                 }
             }
 

@@ -17,7 +17,7 @@ namespace std
         {
             if (target != null)
             {
-                Module1.__ExceptionPtrCopy((void*)target, (void*)source);
+                Module1.__ExceptionPtrCopy(target, source);
             }
         }
 
@@ -27,7 +27,7 @@ namespace std
         /// </summary>
         public static unsafe void Destroy(exception_ptr* target)
         {
-            Module1.__ExceptionPtrDestroy((void*)target);
+            Module1.__ExceptionPtrDestroy(target);
         }
     }
 }

@@ -55,8 +55,7 @@ namespace msclr.interop
 		/// this object is disposed or finalized.
 		/// </summary>
 		public unsafe HGlobalStringMarshaler(char** _to_object, string _from_object) {
-			IntPtr p = Marshal.StringToHGlobalUni(_from_object);
-			_ip = p;
+			_ip = Marshal.StringToHGlobalUni(_from_object);
 			*_to_object = (char*)_ip.ToPointer();
 		}
 
