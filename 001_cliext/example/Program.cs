@@ -1,4 +1,4 @@
-// Short example of the cliext library: calls each job the way its native callers did and prints
+// Short example of the cliext library: calls each operation the way its native callers did and prints
 // what comes back. Arguments: <server folder> <database> <access file> [statement ...]. Each
 // statement runs in order on the database: a SELECT through executeReader, readData and
 // closeReader, anything else through executeNonQuery.

@@ -116,8 +116,7 @@ namespace Zalsalor.SharedComponents.Utilities.Logging
                 var dir = new DirectoryInfo(_options.SourceDirectory);
                 foreach (FileInfo file in dir.GetFiles(inclusionFilter))
                 {
-                    FileAttributes fA = file.Attributes;
-                    bool isArchived = (fA & FileAttributes.Archive) == FileAttributes.Archive;
+                    bool isArchived = (file.Attributes & FileAttributes.Archive) == FileAttributes.Archive;
                     bool isNonArchived = !isArchived;
                     bool includeNonArchived = _options.IncludeNonArchived && isNonArchived;
 
